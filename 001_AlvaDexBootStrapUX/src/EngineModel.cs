@@ -1180,7 +1180,7 @@ namespace AlvaDex.BootStrap.UX
                         // For an elevation error while a custom license is required, the UI
                         // returns to Waiting and the window is closed. The dialog answer is not
                         // passed back to the engine.
-                        if (e.ErrorType == ErrorType.Elevated && AlvaDexBA.Configuration.RequireCustomLicense)
+                        if (e.ErrorType == ErrorType.Elevate && AlvaDexBA.Configuration.RequireCustomLicense)
                         {
                             this.InstallState = InstallationState.Waiting;
                             this.Finished();

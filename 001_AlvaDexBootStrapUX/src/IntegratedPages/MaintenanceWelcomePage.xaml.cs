@@ -27,5 +27,9 @@ namespace AlvaDex.BootStrap.UX.IntegratedPages
             var tester = new MaintenancePageViewModel(Model);
             DataContext = tester;
         }
+
+        public bool OnBeforeShowPage() {
+            return true;
+        }
     }
 }

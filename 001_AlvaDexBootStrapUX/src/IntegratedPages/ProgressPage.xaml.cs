@@ -28,5 +28,9 @@ namespace AlvaDex.BootStrap.UX.IntegratedPages
             var tester = new ProgressPageViewModel(Model);
             DataContext = tester;
         }
+
+        public bool OnBeforeShowPage() {
+            return true;
+        }
     }
 }

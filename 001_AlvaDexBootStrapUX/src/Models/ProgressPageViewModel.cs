@@ -5,6 +5,7 @@ namespace AlvaDex.BootStrap.UX.Models
     using System;
     using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
     using System.Windows;
+    using AlvaDex.BootStrap.UX.Controls.Progress;
 
     #endregion
 

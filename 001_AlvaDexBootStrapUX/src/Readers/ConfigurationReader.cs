@@ -4,7 +4,7 @@ namespace AlvaDex.BootStrap.UX.Readers
     using System.IO;
     using System.Reflection;
     using AlvaDex.BootStrap.UX.Configuration;
-    using Convertor;
+    using CGLibs.Serialization.Convertor;
 
 
     /// <summary>
