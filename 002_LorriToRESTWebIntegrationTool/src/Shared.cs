@@ -145,7 +145,7 @@ namespace LorriTo.REST.WebIntegrationTool
                         // run before so's key fields are overwritten below.
                         if (!disposeHotkey(so))
                         {
-                            Logger.writeLog(string.Format(tips.noHotkeyFoundNotice, so.AdditionalKey.ToString() + " + " + so.AdditionalKey1.ToString() + " + " + so.AdditionalKey2.ToString(), so.FKey.ToString(), so.Name, so.ID));
+                            Logger.writeLog(string.Format(tips.noHotkeyFoundNotice, so.AdditionalKey.ToString() + " + " + so.AdditionalKey1.ToString() + " + " + so.AdditionalKey2.ToString(), so.FKey.ToString(), so.Name, so.ID), "");
                         }
                         GlobalHotkeyComponent hotkeyComponent=null;
                         try
