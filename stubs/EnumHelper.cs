@@ -8,13 +8,11 @@ namespace KCLibs.components
     public static class EnumHelper
     {
         /// <summary>
-        /// The text of the resource named name in the strongly typed resource class resources;
-        /// null when that class has no such resource.
+        /// The text of the resource named name in the strongly typed resource class resources.
         /// </summary>
         public static string GetResource(string name, Type resources)
         {
-            PropertyInfo property = resources.GetProperty(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-            return property == null ? null : (string)property.GetValue(null);
+            return (string)resources.GetProperty(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
         }
     }
 }

@@ -53,11 +53,6 @@ namespace KCLibs.components.Hotkey
         /// </summary>
         public void StartHotKeyListener()
         {
-            if (this.listener != null)
-            {
-                return;
-            }
-
             Listener started = new Listener(this);
             if (!RegisterHotKey(started.Handle, this.id, (uint)this.Modifier.ModifierFlags, (uint)(this.HotKey & Keys.KeyCode)))
             {
