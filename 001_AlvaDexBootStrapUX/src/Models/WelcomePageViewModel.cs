@@ -221,12 +221,12 @@ namespace AlvaDex.BootStrap.UX.Models
         #region Private Methods
 
         /// <summary>
-        /// Install is enabled only when the licence is accepted and the folders are valid. This
-        /// overwrites whatever InstallEnabled held before.
+        /// Install is enabled only when the licence is accepted, or not shown, and the folders are
+        /// valid. This overwrites whatever InstallEnabled held before.
         /// </summary>
         private void CheckInstallButtonEnabled()
         {
-            if (AcceptLicenseChecked && _installFoldersValid)
+            if ((AcceptLicenseChecked || !AlvaDexBA.Configuration.ShowLicenseFile) && _installFoldersValid)
             {
                 InstallEnabled = true;
             }

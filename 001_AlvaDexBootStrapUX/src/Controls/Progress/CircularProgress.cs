@@ -43,11 +43,13 @@ namespace AlvaDex.BootStrap.UX.Controls.Progress
             SetTheme();
 
             // ActualWidth and ActualHeight are still zero in the constructor, so the real centre
-            // is only set on Loaded.
+            // is only set on Loaded and on each later size change.
             _center = new Point(this.ActualWidth / 2, this.ActualHeight / 2);
 
             this.Loaded += new RoutedEventHandler(CircularProgress_Loaded);
+            this.SizeChanged += new SizeChangedEventHandler(CircularProgress_Loaded);
             this.Unloaded += new RoutedEventHandler(CircularProgress_Unloaded);
+            this.DataContextChanged += new DependencyPropertyChangedEventHandler(CircularProgress_DataContextChanged);
         }
 
         #endregion
@@ -156,10 +158,18 @@ namespace AlvaDex.BootStrap.UX.Controls.Progress
         /// <summary>Event Handling</summary>
         private void CircularProgress_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Both handlers are detached on unload, so a control that is loaded a second time does
-            // not recompute its geometry or subscribe again.
-            this.Loaded -= new RoutedEventHandler(CircularProgress_Loaded);
-            this.Unloaded -= new RoutedEventHandler(CircularProgress_Unloaded);
+            // The model is released on unload; a control that is loaded again subscribes again.
+            ProgressViewModel _progressModel = DataContext as ProgressViewModel;
+            if (_progressModel != null) _progressModel.PropertyChanged -= new PropertyChangedEventHandler(Model_PropertyChanged);
+        }
+
+        /// <summary>Event Handling</summary>
+        private void CircularProgress_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            // The replaced model is released; a loaded control follows the new one at once.
+            ProgressViewModel _oldModel = e.OldValue as ProgressViewModel;
+            if (_oldModel != null) _oldModel.PropertyChanged -= new PropertyChangedEventHandler(Model_PropertyChanged);
+            if (IsLoaded) CircularProgress_Loaded(sender, null);
         }
 
         /// <summary>Event Handling</summary>
@@ -171,8 +181,8 @@ namespace AlvaDex.BootStrap.UX.Controls.Progress
 
                 if (_progressModel != null)
                 {
-                    // Only the DataContext present at load time is subscribed; a later DataContext
-                    // change is not tracked, and this handler is never removed.
+                    // Removed first, so a resize or a second load does not subscribe twice.
+                    _progressModel.PropertyChanged -= new PropertyChangedEventHandler(Model_PropertyChanged);
                     _progressModel.PropertyChanged += new PropertyChangedEventHandler(Model_PropertyChanged);
                 }
 
