@@ -94,12 +94,12 @@ namespace AlvaDex.BootStrap.UX
                 // If the variable is absent or blank, it returns an empty string.
                 if (Engine.StringVariables.Contains("LOGOPATH"))
                 {
-                    string ex = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                    string assemblyFolder = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                     string logoVariable = Engine.StringVariables["LOGOPATH"];
 
                     if (!String.IsNullOrWhiteSpace(logoVariable))
                     {
-                        return @"file://" + ex + "/" + logoVariable;
+                        return @"file://" + assemblyFolder + "/" + logoVariable;
                     }
                 }
 
@@ -467,8 +467,8 @@ namespace AlvaDex.BootStrap.UX
             }
             catch (Exception ex)
             {
-                string faildToReadMessage = string.Format("The variable '{0}' does not exist in the bundle.\n{1}", variableName, ex.Message);
-                this.Engine.Log(LogLevel.Error, faildToReadMessage);
+                string failedToReadMessage = string.Format("The variable '{0}' does not exist in the bundle.\n{1}", variableName, ex.Message);
+                this.Engine.Log(LogLevel.Error, failedToReadMessage);
             }
 
             return result;
@@ -499,8 +499,8 @@ namespace AlvaDex.BootStrap.UX
             }
             catch (Exception ex)
             {
-                string faildToWriteMessage = string.Format("Error writing variable '{0}' with the value {1} to bundle.\n{2}", variableName, logMessage, ex.Message);
-                this.Engine.Log(LogLevel.Error, faildToWriteMessage);
+                string failedToWriteMessage = string.Format("Error writing variable '{0}' with the value {1} to bundle.\n{2}", variableName, logMessage, ex.Message);
+                this.Engine.Log(LogLevel.Error, failedToWriteMessage);
             }
         }
 
@@ -754,7 +754,7 @@ namespace AlvaDex.BootStrap.UX
         {
             lock (this)
             {
-                if ((int)InstallMessage.ActionStart == (int)e.MessageType)
+                if (InstallMessage.ActionStart == e.MessageType)
                 {
                     this.Message = e.Message;
                     // An ActionStart message is split on ':' and '.'. The text after the first '.'
@@ -900,7 +900,7 @@ namespace AlvaDex.BootStrap.UX
                 {
                     maintenanceWelcomePage = new MaintenanceWelcomePage();
                     maintenanceWelcomePage.Initialize(this);
-                    this.SetValue<MaintenanceWelcomePage>(maintenanceWelcomePage, "MaintenanceWelcomePage"); ;
+                    this.SetValue<MaintenanceWelcomePage>(maintenanceWelcomePage, "MaintenanceWelcomePage");
                 }
                 return maintenanceWelcomePage;
             }
@@ -977,15 +977,15 @@ namespace AlvaDex.BootStrap.UX
         {
             get
             {
-                FailedPage finishPage = this.GetValue<FailedPage>("FailedPageView");
-                if (finishPage == null)
+                FailedPage failedPage = this.GetValue<FailedPage>("FailedPageView");
+                if (failedPage == null)
                 {
-                    finishPage = new FailedPage();
-                    finishPage.Initialize(this);
+                    failedPage = new FailedPage();
+                    failedPage.Initialize(this);
 
-                    this.SetValue<FailedPage>(finishPage, "FailedPageView");
+                    this.SetValue<FailedPage>(failedPage, "FailedPageView");
                 }
-                return finishPage;
+                return failedPage;
             }
             set
             {

@@ -34,16 +34,16 @@ namespace AlvaDex.BootStrap.UX
             
             InitializeComponent();
 
-            var extension = AlvaDexBA.Configuration.Theme;
-            extension = string.IsNullOrWhiteSpace(extension) ? "Default" : extension;
+            var theme = AlvaDexBA.Configuration.Theme;
+            theme = string.IsNullOrWhiteSpace(theme) ? "Default" : theme;
 
             // Theme names match case-insensitively. Empty, blank or unknown names, "Default"
             // included, fall through to RootTheme.
-            if (string.Equals(extension, "orange", StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(theme, "orange", StringComparison.OrdinalIgnoreCase))
             {
                 this.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new Uri("/AlvaDex.BootStrap.UX;component/Styles/OrangeTheme.xaml", UriKind.RelativeOrAbsolute) });
             }
-            else if (string.Equals(extension, "blue", StringComparison.OrdinalIgnoreCase))
+            else if (string.Equals(theme, "blue", StringComparison.OrdinalIgnoreCase))
             {
                 this.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new Uri("/AlvaDex.BootStrap.UX;component/Styles/BlueTheme.xaml", UriKind.RelativeOrAbsolute) });
             }

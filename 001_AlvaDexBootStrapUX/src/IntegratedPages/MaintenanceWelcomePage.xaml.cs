@@ -24,8 +24,7 @@ namespace AlvaDex.BootStrap.UX.IntegratedPages
         /// the latest EngineModel.
         /// </summary>
         public void Initialize(EngineModel Model) {
-            var tester = new MaintenancePageViewModel(Model);
-            DataContext = tester;
+            DataContext = new MaintenancePageViewModel(Model);
         }
 
         public bool OnBeforeShowPage() {

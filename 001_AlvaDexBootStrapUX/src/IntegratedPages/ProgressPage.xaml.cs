@@ -25,8 +25,7 @@ namespace AlvaDex.BootStrap.UX.IntegratedPages
         /// the progress bindings read.
         /// </summary>
         public void Initialize(EngineModel Model) {
-            var tester = new ProgressPageViewModel(Model);
-            DataContext = tester;
+            DataContext = new ProgressPageViewModel(Model);
         }
 
         public bool OnBeforeShowPage() {

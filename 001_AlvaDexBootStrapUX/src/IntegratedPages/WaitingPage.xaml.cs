@@ -23,8 +23,7 @@ namespace AlvaDex.BootStrap.UX.IntegratedPages
         /// Each call binds the page to a fresh view model over the given EngineModel.
         /// </summary>
         public void Initialize(EngineModel Model) {
-            var tester = new WaitingPageViewModel(Model);
-            DataContext = tester;
+            DataContext = new WaitingPageViewModel(Model);
         }
 
         /// <summary>

@@ -29,28 +29,28 @@ namespace AlvaDex.BootStrap.UX.Models
         {
             get
             {
-                string several = "";
+                string subtitle = "";
                 switch(AlvaDexBA.Model.PlannedAction)
                 {
                     case Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LaunchAction.Install:
-                        several = $"Successfully installed {Model.ProductName}";
+                        subtitle = $"Successfully installed {Model.ProductName}";
                         break;
                     case Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LaunchAction.Uninstall:
-                        several = $"Successfully uninstalled {Model.ProductName}";
+                        subtitle = $"Successfully uninstalled {Model.ProductName}";
                         break;
                     case Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LaunchAction.Repair:
-                        several = $"Successfully repaired {Model.ProductName}";
+                        subtitle = $"Successfully repaired {Model.ProductName}";
                         break;
                     case Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LaunchAction.Modify:
-                        several = $"Successfully modified {Model.ProductName}";
+                        subtitle = $"Successfully modified {Model.ProductName}";
                         break;
                     // Any other LaunchAction value gets the generic text without a product name.
                     default:
-                        several = $"Action successfully finished";
+                        subtitle = $"Action successfully finished";
                         break;
 
                 }
-                return several;
+                return subtitle;
             }
         }
 

@@ -47,7 +47,7 @@ namespace AlvaDex.BootStrap.UX.Models
             // at the same time.
             lock (this)
             {
-                if ((int)e.MessageType == (int)(InstallMessage.ActionStart))
+                if (e.MessageType == InstallMessage.ActionStart)
                 {
                     string[] messageParts = e.Message.Split(new char[] { ':' })[3].Split(new char[] { '.' });
                     // A blank description keeps the previous action text.

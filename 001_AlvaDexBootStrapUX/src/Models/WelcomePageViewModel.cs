@@ -39,7 +39,7 @@ namespace AlvaDex.BootStrap.UX.Models
 
             // The title asks for licence agreement only when the licence is shown.
             Title = AlvaDexBA.Configuration.ShowLicenseFile ? "You must agree to the license terms and conditions before you can install " + this.Model.ProductName
-               : "Installing ".ToString() + this.Model.ProductName;
+               : "Installing " + this.Model.ProductName;
 
             if (AlvaDexBA.Configuration.ShowLicenseFile)
             {

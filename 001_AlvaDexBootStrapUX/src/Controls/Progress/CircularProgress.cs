@@ -278,13 +278,13 @@ namespace AlvaDex.BootStrap.UX.Controls.Progress
             get
             {
                 // adjust font size lower if we're small
-                double zFontSize = 18;
+                double fontSize = 18;
                 // Checks run from large to small, so the last matching threshold wins; a width of
                 // 80 gives 8.
-                if (ActualWidth < 200) { zFontSize = 12; }
-                if (ActualWidth < 100) { zFontSize = 8; }
-                if (ActualWidth < 50) { zFontSize = 6; }
-                return zFontSize;
+                if (ActualWidth < 200) { fontSize = 12; }
+                if (ActualWidth < 100) { fontSize = 8; }
+                if (ActualWidth < 50) { fontSize = 6; }
+                return fontSize;
             }
         }
 
@@ -324,8 +324,8 @@ namespace AlvaDex.BootStrap.UX.Controls.Progress
                     }
 
                     // percentage text display
-                    var zCounter = string.Format("{0}%", progressmodel.Completed.ToString("N1", CultureInfo.InvariantCulture));
-                    var stringValue = new FormattedText(zCounter,
+                    var percentText = string.Format("{0}%", progressmodel.Completed.ToString("N1", CultureInfo.InvariantCulture));
+                    var stringValue = new FormattedText(percentText,
                         CultureInfo.CurrentUICulture,
                         System.Windows.FlowDirection.LeftToRight,
                         new Typeface(new FontFamily("Century Gothic"), FontStyles.Normal, FontWeights.Light, FontStretches.Normal),
@@ -338,8 +338,8 @@ namespace AlvaDex.BootStrap.UX.Controls.Progress
                 else
                 {
                     // show 0.0% while we wait for real data
-                    var zCounter = string.Format("{0}%", 0.0.ToString("N1", CultureInfo.InvariantCulture));
-                    var stringValue = new FormattedText(zCounter,
+                    var percentText = string.Format("{0}%", 0.0.ToString("N1", CultureInfo.InvariantCulture));
+                    var stringValue = new FormattedText(percentText,
                         CultureInfo.CurrentUICulture,
                         System.Windows.FlowDirection.LeftToRight,
                         new Typeface(new FontFamily("Century Gothic"), FontStyles.Normal, FontWeights.Light, FontStretches.Normal),
