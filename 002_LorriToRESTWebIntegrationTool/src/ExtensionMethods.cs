@@ -98,12 +98,12 @@ namespace LorriTo.REST.WebIntegrationTool
         {
             try
             {
-                FunctionKey sto = Translate.FromXmlFile<FunctionKey>(Path);
+                FunctionKey fkey = Translate.FromXmlFile<FunctionKey>(Path);
                 // Every caller shown passes IntPtr.Zero, so the foreground switch is skipped for
                 // them.
                 if (topWinHandle != IntPtr.Zero)
                     SetForegroundWindow(topWinHandle);
-                sto.hotKeyPressed();
+                fkey.hotKeyPressed();
             }
             catch (System.Exception ex)
             {

@@ -50,29 +50,29 @@ namespace LorriTo.REST.WebIntegrationTool
         {
             // A missing settings file leaves appdata as it was (null on first run) instead of
             // failing.
-            if (System.IO.File.Exists(commonData + LorriTo.REST.WebIntegrationTool.Resources.logpaths.appDataFile))
-                appdata = Translate.FromXmlFile<AppData>(commonData + LorriTo.REST.WebIntegrationTool.Resources.logpaths.appDataFile);
+            if (System.IO.File.Exists(commonData + logpaths.appDataFile))
+                appdata = Translate.FromXmlFile<AppData>(commonData + logpaths.appDataFile);
         }
         public static void serializeAppData()
         {
             // FileInfo is used only to reach the parent directory, so the XML writer never hits a
             // missing folder.
-            FileInfo fileInfo = new FileInfo(commonData + LorriTo.REST.WebIntegrationTool.Resources.logpaths.appDataFile);
+            FileInfo fileInfo = new FileInfo(commonData + logpaths.appDataFile);
             if (!fileInfo.Directory.Exists)
             {
                 fileInfo.Directory.Create();
             }
-            Translate.ToXmlFile<AppData>(appdata, commonData + LorriTo.REST.WebIntegrationTool.Resources.logpaths.appDataFile, false);
+            Translate.ToXmlFile<AppData>(appdata, commonData + logpaths.appDataFile, false);
         }
         public static void serializeWebIntegrations()
         {
             // Integrations are kept per organisation: the organisation name is a path segment, so
             // switching organisationName switches which list is read and written.
-            string appPath = commonData + LorriTo.REST.WebIntegrationTool.Resources.logpaths.appStoreFolder + organizationName + LorriTo.REST.WebIntegrationTool.Resources.logpaths.webIntegrationsFolder;
-            FileInfo integrationDir = new FileInfo(appPath + LorriTo.REST.WebIntegrationTool.Resources.logpaths.wcLocsFile);
+            string appPath = commonData + logpaths.appStoreFolder + organizationName + logpaths.webIntegrationsFolder;
+            FileInfo integrationDir = new FileInfo(appPath + logpaths.wcLocsFile);
             if (!integrationDir.Directory.Exists)
                 integrationDir.Directory.Create();
-            Translate.ToXmlFile<List<StoredObject>>(savedIntegrationLocs, appPath + LorriTo.REST.WebIntegrationTool.Resources.logpaths.wcLocsFile, false);
+            Translate.ToXmlFile<List<StoredObject>>(savedIntegrationLocs, appPath + logpaths.wcLocsFile, false);
             // Raising this flag after each save tells readers that the integration list on disk
             // has changed.
             integrationsUpdated = true;
@@ -81,7 +81,7 @@ namespace LorriTo.REST.WebIntegrationTool
         {
             // On first use for an organisation an empty list file is created, so later saves and
             // the menu always have a list to bind to.
-            string webIntegrationLocPath = commonData + LorriTo.REST.WebIntegrationTool.Resources.logpaths.appStoreFolder + organizationName + LorriTo.REST.WebIntegrationTool.Resources.logpaths.webIntegrationsFolder + LorriTo.REST.WebIntegrationTool.Resources.logpaths.wcLocsFile;
+            string webIntegrationLocPath = commonData + logpaths.appStoreFolder + organizationName + logpaths.webIntegrationsFolder + logpaths.wcLocsFile;
             if (File.Exists(webIntegrationLocPath))
                 savedIntegrationLocs = Translate.FromXmlFile<List<StoredObject>>(webIntegrationLocPath);
             else
@@ -106,7 +106,7 @@ namespace LorriTo.REST.WebIntegrationTool
         {
             try
             {
-                string appPath = commonData + LorriTo.REST.WebIntegrationTool.Resources.logpaths.appStoreFolder + organizationName + LorriTo.REST.WebIntegrationTool.Resources.logpaths.webIntegrationsFolder;
+                string appPath = commonData + logpaths.appStoreFolder + organizationName + logpaths.webIntegrationsFolder;
                 if (!Directory.Exists(appPath))
                     Directory.CreateDirectory(appPath);
                 string finalPath = appPath + fkey.ID + ".xml";
@@ -118,7 +118,7 @@ namespace LorriTo.REST.WebIntegrationTool
                 hotkeys.Add(hotkeyComponent);
                 savedIntegrationLocs.Add(so);
                 // The whole list is rewritten each time, not appended.
-                Translate.ToXmlFile<List<StoredObject>>(savedIntegrationLocs, appPath + LorriTo.REST.WebIntegrationTool.Resources.logpaths.wcLocsFile, false);
+                Translate.ToXmlFile<List<StoredObject>>(savedIntegrationLocs, appPath + logpaths.wcLocsFile, false);
                 return finalPath;
 
             }
@@ -136,7 +136,7 @@ namespace LorriTo.REST.WebIntegrationTool
         {
             try
             {
-                string appPath = commonData + LorriTo.REST.WebIntegrationTool.Resources.logpaths.appStoreFolder + organizationName + LorriTo.REST.WebIntegrationTool.Resources.logpaths.webIntegrationsFolder;
+                string appPath = commonData + logpaths.appStoreFolder + organizationName + logpaths.webIntegrationsFolder;
                 foreach (StoredObject so in savedIntegrationLocs)
                 {
                     if (so.ID == fkey.ID)
@@ -177,7 +177,7 @@ namespace LorriTo.REST.WebIntegrationTool
                         so.AdditionalKey1 = fkey.AdditionalKey1;
                         so.AdditionalKey2 = fkey.AdditionalKey2;
                         ((TreeViewItem)menuTree.Items[1]).Items.Refresh();
-                        Translate.ToXmlFile<List<StoredObject>>(savedIntegrationLocs, appPath + LorriTo.REST.WebIntegrationTool.Resources.logpaths.wcLocsFile, false);
+                        Translate.ToXmlFile<List<StoredObject>>(savedIntegrationLocs, appPath + logpaths.wcLocsFile, false);
                         return so.Path;
                     }
                 }
@@ -291,10 +291,10 @@ namespace LorriTo.REST.WebIntegrationTool
                 Exception exception = null;
                 foreach (StoredObject so in savedIntegrationLocs)
                 {
-                    FunctionKey sto = Translate.FromXmlFile<FunctionKey>(so.Path);
+                    FunctionKey fkey = Translate.FromXmlFile<FunctionKey>(so.Path);
                     try
                     {
-                        GlobalHotkeyComponent hotkeyComponent = sto.createHotkey();
+                        GlobalHotkeyComponent hotkeyComponent = fkey.createHotkey();
                         hotkeyComponent.HotKeyPressed += (sender, e) => (so).executeIntegration(sender, e, IntPtr.Zero);
                         hotkeys.Add(hotkeyComponent);
                     }
